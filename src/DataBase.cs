@@ -72,8 +72,10 @@ public class DataBase : MonoBehaviour {
         if (!File.Exists(path))
         {
             Debug.LogError("Datas.txt not found !");
+            // Without the file the search finds nothing.
+            filecontent = new string[0];
+            return;
         }
-        // The read still happens when the check above fails, since the log does not return.
         filecontent = File.ReadAllLines(path);
     }
 
@@ -81,6 +83,11 @@ public class DataBase : MonoBehaviour {
     public void SetMicroMachinesInDataFiles(string[] content)
     {
         var path = "Assets/Resources/MicroMachines/DataBase/Datas.txt";
+        if (!File.Exists(path))
+        {
+            Debug.LogError("Datas.txt not found !");
+            return;
+        }
         // The file is reread on every call so the id also counts lines appended earlier in this
         // session.
         filecontent = File.ReadAllLines(path);

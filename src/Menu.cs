@@ -15,6 +15,8 @@ public class Menu : MonoBehaviour {
     Dictionary<string, GameObject> dico;
     //Boolean to verified if we search MicroMachine or add MicroMachine (if add is false, we search)
     bool add = false;
+    //Height of the results content before the first search, the scrollbar resize starts from it
+    float heightResult = -1;
     // Use this for initialization
     void Start () {
         // GameObject.Find only returns active objects, so every menu must be active in the scene
@@ -182,10 +184,16 @@ public class Menu : MonoBehaviour {
             menuResult.SetActive(true);
             //Find where the results must be show, and store it
             RectTransform trf = (RectTransform)menuResult.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<RectTransform>();
+            if (heightResult < 0)
+            {
+                heightResult = trf.rect.height;
+            }
             //We destroy all results on the menu Results (for start the search without any results in memory)
             foreach (MicroMachines m in menuResult.GetComponentsInChildren<MicroMachines>())
             {
-                // Destroy is deferred to the end of the frame.
+                // Destroy is deferred to the end of the frame, so the button is disabled first to
+                // leave it out of the count below.
+                m.gameObject.SetActive(false);
                 Destroy(m.gameObject);
             }
             //Then, we launch our search
@@ -194,7 +202,7 @@ public class Menu : MonoBehaviour {
             int nbrResult = menuResult.GetComponentsInChildren<MicroMachines>().Length;
             // Results are laid out two per line, rounded up. Beyond three lines, each extra line
             // adds 210; for example, 9 results give 5 lines and +420. The height is added to the
-            // current rect on every search.
+            // height the content had before the first search.
             int nbrLine = nbrResult / 2;
             //Scrollbar resize
             if (nbrResult % 2 != 0)
@@ -204,7 +212,7 @@ public class Menu : MonoBehaviour {
             if (nbrLine > 3)
             {
                 nbrLine -= 3;
-                trf.sizeDelta = new Vector2((trf.rect.width), (trf.rect.height) + 210 * nbrLine);
+                trf.sizeDelta = new Vector2((trf.rect.width), heightResult + 210 * nbrLine);
             }
             //disable the Search Micromachine Menu because we wouldn't use. There are another button on the result MicroMachines for back here
             menuSearchMicro.SetActive(false);

@@ -134,6 +134,27 @@ public class JobTests : IDisposable
         AssertShown("ResultsSearch");
     }
 
+    // Without the catalogue file the error is logged, the search shows no result and nothing is added.
+    [Fact]
+    public void MissingCatalogueIsLoggedAndNeitherSearchNorAddFails()
+    {
+        File.Delete(Datas);
+        TextWriter console = Console.Error;
+        StringWriter errors = new StringWriter();
+        Console.SetError(errors);
+        try
+        {
+            Click("ButtonMicro", "ButtonSearchMicro false", "ButtonSearchResults", "ButtonSearchMicro true", "ButtonSearchResults");
+        }
+        finally
+        {
+            Console.SetError(console);
+        }
+        Assert.Equal("Datas.txt not found !\nDatas.txt not found !\n", errors.ToString().Replace(Environment.NewLine, "\n"));
+        AssertShown("ResultsSearch");
+        Assert.Empty(Children(GameObject.Find("ContentMM").transform));
+    }
+
     [Fact]
     public void AddAppendsTheChosenFiltersWithTheNextId()
     {
