@@ -10,7 +10,7 @@ using Xunit;
 
 // Each test runs the example's scene from a fresh copy of Assets as the working directory, and
 // clicks as the example sends them.
-public class JobTests : IDisposable
+public class CatalogueTests : IDisposable
 {
     const string Datas = "Assets/Resources/MicroMachines/DataBase/Datas.txt";
     static readonly string[] Keys = { "colors", "toys", "wheels", "vehicles", "chassis" };
@@ -18,7 +18,7 @@ public class JobTests : IDisposable
     readonly string folder = Directory.CreateTempSubdirectory().FullName;
     Menu menu;
 
-    public JobTests()
+    public CatalogueTests()
     {
         foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Assets"), "*", SearchOption.AllDirectories))
         {
