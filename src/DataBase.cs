@@ -148,7 +148,7 @@ public class DataBase : MonoBehaviour {
         bMicroInfo.GetComponent<MicroMachines>().GetInfo(micro);
         //Place our button edit in our window
         bMicroInfo.transform.SetParent(uiContent);
-        bMicroInfo.transform.localScale = new Vector3(1, 1, 1);
+        bMicroInfo.transform.localScale = Vector3.one;
         //add the MicroMachine in the database
         database.Add(micro);
     }

@@ -183,7 +183,7 @@ public class Menu : MonoBehaviour {
             //Show the menu result
             menuResult.SetActive(true);
             //Find where the results must be show, and store it
-            RectTransform trf = (RectTransform)menuResult.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<RectTransform>();
+            RectTransform trf = menuResult.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<RectTransform>();
             if (heightResult < 0)
             {
                 heightResult = trf.rect.height;
@@ -259,9 +259,9 @@ public class Menu : MonoBehaviour {
         //If the image is found, we remove the text not found
         if (micro.GetView() != null)
         {
-            windowInfo.transform.GetChild(0).transform.GetChild(0).transform.GetComponent<Text>().text = string.Empty;
+            windowInfo.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = string.Empty;
         }
-        windowInfo.transform.GetChild(0).transform.GetComponent<RawImage>().texture = micro.GetView();
+        windowInfo.transform.GetChild(0).GetComponent<RawImage>().texture = micro.GetView();
     }
 
     //Destroy the window info Micromachines
