@@ -44,7 +44,7 @@ public class DataBase : MonoBehaviour {
             var d = Instantiate(obj, Vector3.zero, Quaternion.identity) as GameObject;
             d.name = wheel.name;
             d.GetComponent<RawImage>().texture = wheel;
-            d.transform.SetParent(trf.transform);
+            d.transform.SetParent(trf);
             d.transform.localScale = Vector3.one;
         }
         // Three buttons per line, rounded up. For example, 10 textures give nbrElem 12 and 4

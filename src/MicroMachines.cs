@@ -19,7 +19,6 @@ public class MicroMachines : MonoBehaviour {
         // "ButtonMicroInfo(Clone) 42".
         micro = microDB;
         GetComponent<RawImage>().texture = micro.GetView();
-        Transform trf = this.transform;
-        trf.name += " "+micro.GetID();
+        transform.name += " "+micro.GetID();
     }
 }

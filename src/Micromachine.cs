@@ -51,8 +51,7 @@ public class MicroMachine
     {
         // Colours are stored as one token joined by '-', so "Red-Blue" gives two elements and
         // "Red" gives one. A null colour throws here.
-        string[] result = _color.Split('-');
-        return result;
+        return _color.Split('-');
     }
 
     //Get the toy
