@@ -41,11 +41,11 @@ public class DataBase : MonoBehaviour {
         foreach (Texture wheel in picturesWheels)
         {
             nbrElem++;
-            var d = Instantiate(obj, Vector3.zero, Quaternion.identity) as GameObject;
-            d.name = wheel.name;
-            d.GetComponent<RawImage>().texture = wheel;
-            d.transform.SetParent(trf);
-            d.transform.localScale = Vector3.one;
+            var bWheel = Instantiate(obj, Vector3.zero, Quaternion.identity) as GameObject;
+            bWheel.name = wheel.name;
+            bWheel.GetComponent<RawImage>().texture = wheel;
+            bWheel.transform.SetParent(trf);
+            bWheel.transform.localScale = Vector3.one;
         }
         // Three buttons per line, rounded up. For example, 10 textures give nbrElem 12 and 4
         // lines, while 14 textures give 16 and 6 lines.
